@@ -218,7 +218,7 @@ namespace SOF004
 				classCache.Instance = null;
 			}
 
-			TypeNameCacheList.Remove(classCache.TypeName);
+			TypeNameCacheList.Remove(fullTypeName.ToUpper());
 		}
 
 		private void DoSyncContext(string connStr, string codUsuario, string contextStr)
@@ -573,9 +573,9 @@ namespace SOF004
 
 				if (addToCache)
 				{
-					if (classType != null && !TypeNameCacheList.ContainsKey(classType.Name.ToUpper()))
+					if (classType != null && !TypeNameCacheList.ContainsKey(typeName.ToUpper()))
 					{
-						TypeNameCacheList.Add(classType.Name.ToUpper(), classCache);
+						TypeNameCacheList.Add(typeName.ToUpper(), classCache);
 					}
 				}
 
