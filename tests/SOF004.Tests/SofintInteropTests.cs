@@ -120,7 +120,7 @@ namespace SOF004.Tests
 		#region Class methods by name
 
 		[Fact]
-		public void ExecuteMethodCallsAClassOfAnAssemblyByPathAndByFileName()
+		public void ExecuteMethodCallsAClassByAssemblyPathFileNameOrBroker()
 		{
 			SofintInterop interop = Conectar(ConnStrSemBanco);
 			int descartados = Contador.Descartados;
