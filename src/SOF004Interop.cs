@@ -100,7 +100,7 @@ namespace SOF004
 			AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(CurrentDomain_AssemblyResolve);
 
 			Application.EnableVisualStyles();
-			XmlSerializer x = new XmlSerializer(typeof(System.SerializableAttribute));
+			new XmlSerializer(typeof(System.SerializableAttribute));
 		}
 		#endregion
 
@@ -417,7 +417,7 @@ namespace SOF004
 		private void FormClosed(object sender, FormClosedEventArgs e)
 		{
 			Form form = (Form)sender;
-			SetParent(form.Handle, new IntPtr(0));
+			SetParent(form.Handle, IntPtr.Zero);
 			SetFocus(_mdiHandle);
 		}
 
